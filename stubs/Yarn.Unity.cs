@@ -50,14 +50,9 @@ namespace Yarn.Unity
 
         public void StartDialogue(string node)
         {
-            if (!nodes.TryGetValue(node, out List<string> body))
-            {
-                Debug.LogWarning("No dialogue node " + node);
-                return;
-            }
+            lines = new Queue<string>(nodes[node]);
             IsDialogueRunning = true;
             choosing = false;
-            lines = new Queue<string>(body);
             options = new List<string[]>();
             Continue();
         }

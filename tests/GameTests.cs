@@ -92,7 +92,8 @@ public class GameTests
     [Fact]
     public void StoryEndsFadingToTheNextPart()
     {
-        Play(SpiderCalled);
+        Play(Options);
+        Play("key Option1", "key Continue", "key Option1", "key Continue", "wait 2.6");
         Play(Options);
         Play("key Option1", "key Continue", "wait 2.6", "wait 2.5", "key Continue", "key Continue", "key Option1", "key Continue", "wait 2.6", "wait 1.1");
         Assert.Equal(-30, X("Main Camera"));
@@ -177,5 +178,102 @@ public class GameTests
         Assert.Null(Shown);
         Play("wait 2.5");
         Assert.Equal("Good evening. Is this the lost property office?", Shown);
+    }
+
+    [Fact]
+    public void SpeakerIsTheTextBeforeTheFirstColonWithAFormat()
+    {
+        Play("wait 2.5");
+        var ui = Get<DialogueUI>("Dialogue");
+        foreach (var (line, shown) in new[] { ("Spider: note: 3", "note: 3"), (": hi", ": hi"), ("Nobody: hello", "hello") })
+        {
+            ui.CurrentLineText = line;
+            Control.SetFormat();
+            Assert.Equal(shown, ui.CurrentLineText);
+        }
+        Assert.Equal("Thin", Get<Text>("Text").font.name);
+        Assert.Equal(300, Get<RectTransform>("DialogueBox").anchoredPosition.x);
+    }
+
+    [Fact]
+    public void OnlyExactTrueShowsAnArrow()
+    {
+        Play(Options);
+        Control.ShowMainToRightArrow("True");
+        Control.ShowRightToMainArrow("true");
+        Assert.False(Program.Find("MainToRightArrow").activeSelf);
+        Assert.True(Program.Find("RightToMainArrow").activeSelf);
+    }
+
+    [Fact]
+    public void UnknownCharacterNamesChangeNothing()
+    {
+        Play(Options);
+        Control.NextCharacter("Spider");
+        Control.Depart("Boltzmann");
+        Play("wait 3");
+        Assert.False(Program.Find("Spider").activeSelf);
+        Assert.Equal(0, X("Boltzmann"));
+    }
+
+    [Fact]
+    public void EmptyYarnAfterStartsNoDialogue()
+    {
+        Get<Character>("Boltzmann").YarnAfter = "";
+        Play(SpiderCalled);
+        Assert.False(Runner.IsDialogueRunning);
+        Assert.False(Program.Find("Spider").activeSelf);
+    }
+
+    [Fact]
+    public void ItemsIgnoreClicksDuringDialogueAndShrinkOnlyWhenBig()
+    {
+        Play("wait 0.1");
+        Get<ItemScript>("Book").ChangeToNormalView();
+        Play("wait 0.2");
+        Assert.Equal(1f, Alpha("Book"));
+        Play("wait 2.3", "click Key", "wait 0.6");
+        Assert.False(Program.Find("KeyBig").activeSelf);
+        Assert.Equal("Good evening. Is this the lost property office?", Shown);
+    }
+
+    [Fact]
+    public void LookElsewhereOnlyShrinksTheItems()
+    {
+        Play("click Key", "wait 0.6");
+        Control.Look("left");
+        Play("wait 0.6");
+        Assert.False(Program.Find("KeyBig").activeSelf);
+        Assert.Equal((0f, 0f), (X("Main Camera"), Get<RawImage>("ScreenQuad").color.a));
+    }
+
+    [Fact]
+    public void CrossfadeDuringAnotherRestartsTowardTheNewSpot()
+    {
+        Play(Options);
+        Play("key Option1", "wait 0.5");
+        Get<FadeOut>("Dialogue").Fade();
+        Play("wait 0.6");
+        Assert.Equal(0, X("Main Camera"));
+        Play("wait 0.5");
+        Assert.Equal(-30, X("Main Camera"));
+    }
+
+    [Fact]
+    public void UsedSmallItemIsRemovedWithoutItsInactiveBigVersion()
+    {
+        Play(SpiderCalled);
+        Play(Options);
+        Play("key Option1");
+        Assert.Null(Program.Find("Key"));
+        Assert.False(Program.Find("KeyBig").activeSelf);
+    }
+
+    [Fact]
+    public void MuteClickedTwicePlaysAgain()
+    {
+        Play("click MuteIcon", "click MuteIcon");
+        Assert.False(Get<AudioSource>("Music").mute);
+        Assert.Equal("SoundOn", Get<SpriteRenderer>("MuteIcon").sprite.name);
     }
 }
