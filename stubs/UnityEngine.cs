@@ -157,7 +157,7 @@ namespace UnityEngine
 
         static void Send(string message, Func<MonoBehaviour, bool> which)
         {
-            foreach (MonoBehaviour b in Scene.Where(Live).SelectMany(g => g.components).OfType<MonoBehaviour>().ToList())
+            foreach (MonoBehaviour b in Object.FindObjectsOfType<MonoBehaviour>())
                 if (Live(b.gameObject) && which(b)) b.Send(message);
         }
 
