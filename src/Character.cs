@@ -31,10 +31,9 @@ public class Character : MonoBehaviour
 
     void StartYarn()
     {
-        yarnRunner.StartDialogue(Yarn);
-        // Set after StartDialogue, so the node's first line may run before $character holds this
-        // object's name.
+        // Set before StartDialogue, so the node's first line already sees this object's name.
         yarnRunner.variableStorage.SetValue("$character", this.name);
+        yarnRunner.StartDialogue(Yarn);
     }
    
     void AfterYarn()

@@ -48,7 +48,7 @@ public class GameTests
         Play(SpiderCalled);
         Play("wait 2.5");
         Assert.Equal(0, X("Spider"));
-        Assert.Equal("I dropped my key somewhere in here.", Shown);
+        Assert.Equal("I am Spider, and I dropped my key somewhere in here.", Shown);
         Assert.False(Program.Find("TwoHeads").activeSelf);
     }
 
