@@ -38,10 +38,8 @@ public class DialogueControl : MonoBehaviour
     void Awake()
     {
         yarnRunner = FindObjectOfType<Yarn.Unity.DialogueRunner>();
-        // The cast expects the runner's UI to be a DialogueUI; the text is found under its
-        // container by the child name "Text".
-        GameObject container = (yarnRunner.dialogueUI as DialogueUI).dialogueContainer;
-        dialogueText = container.transform.Find("Text").GetComponent<Text>();
+        // The text is found under the dialogue UI's container by the child name "Text".
+        dialogueText = yarnRunner.dialogueUI.dialogueContainer.transform.Find("Text").GetComponent<Text>();
         moveCam = FindObjectOfType<Move_camera>();
     }
 
@@ -85,7 +83,7 @@ public class DialogueControl : MonoBehaviour
     //Gets the current speker from the dialogue and sets the format accordingly
     public void SetFormat()
     {
-        DialogueUI dialogueUI = yarnRunner.dialogueUI as DialogueUI;
+        DialogueUI dialogueUI = yarnRunner.dialogueUI;
         string text = dialogueUI.CurrentLineText;
         string speaker = null;
         
