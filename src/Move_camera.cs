@@ -1,13 +1,13 @@
 using UnityEngine;
 using UnityEngine.UI;
 
+/// <summary>
+/// The quad fades in over transitionTime; when done the main camera jumps to camera2's spot and
+/// the quad turns clear.
+/// </summary>
 public class Move_camera : MonoBehaviour
 {
 
-    /// <summary>
-    /// The quad fades in over transitionTime; when done the main camera jumps to camera2's spot and
-    /// the quad turns clear.
-    /// </summary>
     [SerializeField] RenderTexture renderTexture;
     [SerializeField] RawImage screenQuad;
 
